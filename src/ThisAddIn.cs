@@ -47,20 +47,22 @@ namespace OutSMS
             string body = mailItem.Body;
             bool sent = false;
 
-            StatusForm statusForm = new StatusForm();
-            statusForm.Shown += (s, a) => Task.Run(() =>
+            using (StatusForm statusForm = new StatusForm())
             {
-                try
+                statusForm.Shown += (s, a) => Task.Run(() =>
                 {
-                    // Stop at the first failure, so that its message stays shown
-                    sent = numbers.All(number => GarnoNix.Send_SMS(number, body, statusForm));
-                }
-                finally
-                {
-                    statusForm.SendingEnded();
-                }
-            });
-            statusForm.ShowDialog();
+                    try
+                    {
+                        // Stop at the first failure, so that its message stays shown
+                        sent = numbers.All(number => GarnoNix.Send_SMS(number, body, statusForm));
+                    }
+                    finally
+                    {
+                        statusForm.SendingEnded();
+                    }
+                });
+                statusForm.ShowDialog();
+            }
 
             if (sent)
             {

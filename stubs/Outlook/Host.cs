@@ -18,6 +18,7 @@ namespace Microsoft.VisualStudio.Tools.Applications
 {
     public static class AddInHost
     {
+        internal static Outlook.Explorer Explorer;
         internal static IRibbonExtensibility RibbonObject;
         internal static List<IFormRegionFactory> FormRegionFactories;
         internal static readonly List<IFormRegion> FormRegions = new List<IFormRegion>();
@@ -47,9 +48,9 @@ namespace Microsoft.VisualStudio.Tools.Applications
             FormRegionFactories = types.Where(t => typeof(IFormRegionFactory).IsAssignableFrom(t))
                 .Select(t => (IFormRegionFactory)Activator.CreateInstance(t, true)).ToList();
             RibbonObject = addIn.Start();
-            application.Explorer = new Outlook.Explorer();
-            application.Explorer.Show();
-            return application.Explorer;
+            Explorer = new Outlook.Explorer(application);
+            Explorer.Show();
+            return Explorer;
         }
     }
 
@@ -145,7 +146,7 @@ namespace Microsoft.VisualStudio.Tools.Applications
                     break;
                 case "editBox":
                     item = new ToolStripLabel();
-                    edit = new ToolStripTextBox { Name = control.Id };
+                    edit = new ToolStripTextBox();
                     edit.TextBox.KeyDown += (s, e) =>
                     {
                         if (e.KeyCode == Keys.Enter)
@@ -163,7 +164,7 @@ namespace Microsoft.VisualStudio.Tools.Applications
                     };
                     break;
             }
-            item.Name = control.Id;
+            (edit ?? item).Name = control.Id;
             items.Add(item);
             if (edit != null)
                 items.Add(edit);

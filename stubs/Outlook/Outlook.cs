@@ -20,13 +20,11 @@ namespace Microsoft.Office.Interop.Outlook
 
     public class Application
     {
-        internal Explorer Explorer;
-
         public event ApplicationEvents_11_ItemSendEventHandler ItemSend;
 
         public object CreateItem(OlItemType ItemType) => new MailItem { Application = this };
 
-        public Explorer ActiveExplorer() => Explorer;
+        public Explorer ActiveExplorer() => AddInHost.Explorer;
 
         // True when no handler cancelled the send.
         internal bool Send(MailItem item)
@@ -41,8 +39,11 @@ namespace Microsoft.Office.Interop.Outlook
     {
         public NameSpace Session { get; } = new NameSpace();
 
-        public Explorer()
+        public Application Application { get; }
+
+        public Explorer(Application application)
         {
+            Application = application;
             Text = "Outlook";
             Width = 700;
             Controls.Add(new RibbonBar("Microsoft.Outlook.Explorer"));
@@ -68,7 +69,8 @@ namespace Microsoft.Office.Interop.Outlook
         {
             var inspector = new Inspector(this);
             if (Modal is true)
-                inspector.ShowDialog();
+                using (inspector)
+                    inspector.ShowDialog();
             else
                 inspector.Show();
         }
