@@ -83,7 +83,7 @@ namespace OutSMS.Tests
         // Types text into a ribbon edit box and presses Enter, as the user does
         internal static void Enter(Control window, string id, string text)
         {
-            var box = ((ToolStripTextBox)Item(window, id)).TextBox;
+            var box = ((ToolStripControlHost)Item(window, id)).Control;
             box.Text = text;
             typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic)
                 .Invoke(box, new object[] { new KeyEventArgs(Keys.Enter) });

@@ -130,7 +130,7 @@ namespace Microsoft.VisualStudio.Tools.Applications
         {
             var control = ControlOf(element);
             ToolStripItem item;
-            ToolStripTextBox edit = null;
+            ToolStripControlHost edit = null;
             switch (element.Name.LocalName)
             {
                 case "menu":
@@ -146,11 +146,11 @@ namespace Microsoft.VisualStudio.Tools.Applications
                     break;
                 case "editBox":
                     item = new ToolStripLabel();
-                    edit = new ToolStripTextBox();
-                    edit.TextBox.KeyDown += (s, e) =>
+                    edit = new ToolStripControlHost(new TextBox { MinimumSize = new Size(40, 0) });
+                    edit.Control.KeyDown += (s, e) =>
                     {
                         if (e.KeyCode == Keys.Enter)
-                            Call(element, "onChange", control, edit.Text);
+                            Call(element, "onChange", control, edit.Control.Text);
                     };
                     break;
                 default:
@@ -177,7 +177,7 @@ namespace Microsoft.VisualStudio.Tools.Applications
                 if (item is ToolStripMenuItem checkBox && element.Attribute("getPressed") != null)
                     checkBox.Checked = (bool)Call(element, "getPressed", control);
                 if (edit != null)
-                    edit.Text = (string)Call(element, "getText", control);
+                    edit.Control.Text = (string)Call(element, "getText", control);
             };
         }
 
