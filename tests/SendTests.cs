@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Office.Interop.Outlook;
@@ -133,6 +134,36 @@ namespace OutSMS.Tests
                 Assert.Equal("The SMS was sent successfully.", Send("+491701111111", "Hello").status);
                 Assert.Equal("Hello", (string)proxy.Sent.Single()["message"]);
             }
+        }
+
+        [Fact]
+        public void TheStatusWindowStaysUntilSendingEndsAndThenTheWindowCloses()
+        {
+            var gateway = new TcpListener(IPAddress.Loopback, 0);
+            gateway.Start();
+            Use($"http://127.0.0.1:{((IPEndPoint)gateway.LocalEndpoint).Port}", Key);
+            bool stayed = false, closed = false;
+            Socket answered = null;
+            Outlook.NewSms(w =>
+            {
+                w.FormClosed += (s, e) => closed = true;
+                Outlook.Find<TextBox>(w, "txtTo").Text = "+491701111111";
+                Outlook.Find<Button>(w, "Send").PerformClick();
+                if (!closed)
+                    w.Close();
+            }, Outlook.On<StatusForm>(f =>
+            {
+                f.Close();
+                stayed = f.Visible;
+                answered = gateway.AcceptSocket();
+                answered.Send(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 17\r\n\r\n{\"result\":\"OK;1\"}"));
+            }, f => !Outlook.Find<Button>(f, "btnClose").Enabled),
+                Outlook.On<StatusForm>(f => Outlook.Find<Button>(f, "btnClose").PerformClick(), f => Outlook.Find<Button>(f, "btnClose").Enabled));
+            answered?.Close();
+            gateway.Stop();
+
+            Assert.True(stayed);
+            Assert.True(closed);
         }
 
         [Fact]

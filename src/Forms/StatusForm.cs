@@ -26,6 +26,8 @@ namespace OutSMS.Forms
             this.Height = 160;
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.StartPosition = FormStartPosition.CenterScreen;
+            // It stays until sending ends, so that the updates reach it and the result is known when it closes
+            this.FormClosing += (s, e) => e.Cancel = !this.btnClose.Enabled;
         }
 
         public void UpdateSendingLabel(Label label, string text)

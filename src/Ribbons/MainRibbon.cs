@@ -190,7 +190,7 @@ namespace OutSMS.Ribbons
         public void OnChangeMessageNumber(IRibbonControl control, string text)
         {
             int.TryParse(text, out int number);
-            if (number == 0 || number > 10)
+            if (number <= 0 || number > 10)
             {
                 this.textValue = OutSMSHelper.SMSNo.ToString();
                 this.ribbon.InvalidateControl(control.Id);
