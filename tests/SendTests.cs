@@ -70,8 +70,9 @@ namespace OutSMS.Tests
             (settings.ProxyIp, settings.Port, settings.Username, settings.Password) = ("127.0.0.1", proxyPort, "proxy", "secret");
         }
 
-        // Sends body to the numbers from a new SMS window in Unicode, one SMS long; the status shown, and whether the window stayed open
-        private static (string status, bool open) Send(string to, string body)
+        // Sends body to the numbers from a new SMS window in Unicode, one SMS long, taking the steps given while it sends;
+        // the status shown, and whether the window stayed open
+        private static (string status, bool open) Send(string to, string body, params (Func<Form, bool>, Action<Form>)[] whileSending)
         {
             string status = null;
             bool open = false, closed = false;
@@ -85,11 +86,11 @@ namespace OutSMS.Tests
                 Outlook.Find<Button>(w, "Send").PerformClick();
                 open = !closed;
                 w.Close();
-            }, Outlook.On<StatusForm>(f =>
+            }, whileSending.Append(Outlook.On<StatusForm>(f =>
             {
                 status = Outlook.Find<Label>(f, "lblStatus").Text;
                 Outlook.Find<Button>(f, "btnClose").PerformClick();
-            }, f => Outlook.Find<Button>(f, "btnClose").Enabled));
+            }, f => Outlook.Find<Button>(f, "btnClose").Enabled)).ToArray());
             return (status, open);
         }
 
@@ -142,28 +143,20 @@ namespace OutSMS.Tests
             var gateway = new TcpListener(IPAddress.Loopback, 0);
             gateway.Start();
             Use($"http://127.0.0.1:{((IPEndPoint)gateway.LocalEndpoint).Port}", Key);
-            bool stayed = false, closed = false;
+            bool stayed = false;
             Socket answered = null;
-            Outlook.NewSms(w =>
-            {
-                w.FormClosed += (s, e) => closed = true;
-                Outlook.Find<TextBox>(w, "txtTo").Text = "+491701111111";
-                Outlook.Find<Button>(w, "Send").PerformClick();
-                if (!closed)
-                    w.Close();
-            }, Outlook.On<StatusForm>(f =>
+            var (status, open) = Send("+491701111111", "Hello", Outlook.On<StatusForm>(f =>
             {
                 f.Close();
                 stayed = f.Visible;
                 answered = gateway.AcceptSocket();
                 answered.Send(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 17\r\n\r\n{\"result\":\"OK;1\"}"));
-            }, f => !Outlook.Find<Button>(f, "btnClose").Enabled),
-                Outlook.On<StatusForm>(f => Outlook.Find<Button>(f, "btnClose").PerformClick(), f => Outlook.Find<Button>(f, "btnClose").Enabled));
+            }, f => !Outlook.Find<Button>(f, "btnClose").Enabled));
             answered?.Close();
             gateway.Stop();
 
             Assert.True(stayed);
-            Assert.True(closed);
+            Assert.Equal(("The SMS was sent successfully.", false), (status, open));
         }
 
         [Fact]
