@@ -32,7 +32,7 @@ namespace OutSMS
                 request.Proxy = oWebProxy;
             }
 
-            SMSMessage message1 = new SMSMessage
+            SMSMessage smsMessage = new SMSMessage
             {
                 Method = "sms.send_sms",
                 Param = new Params
@@ -46,13 +46,13 @@ namespace OutSMS
 
             byte[] sentDataBytes = null;
 
-            if (message1.Param.Unicode.Equals("1"))
+            if (smsMessage.Param.Unicode.Equals("1"))
             {
-                sentDataBytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(message1));
+                sentDataBytes = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(smsMessage));
             }
             else
             {
-                sentDataBytes = Encoding.ASCII.GetBytes(JsonConvert.SerializeObject(message1));
+                sentDataBytes = Encoding.ASCII.GetBytes(JsonConvert.SerializeObject(smsMessage));
             }
 
             request.ContentLength = sentDataBytes.Length;

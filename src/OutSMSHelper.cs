@@ -128,10 +128,10 @@ namespace OutSMS
             if (contact == null)
             {
                 // User is a Microsoft Exchange user
-                Outlook.ExchangeUser exArchUser = addressEntry.GetExchangeUser();
-                if (exArchUser != null)
+                Outlook.ExchangeUser exUser = addressEntry.GetExchangeUser();
+                if (exUser != null)
                 {
-                    mobileNumber = exArchUser.MobileTelephoneNumber ?? exArchUser.BusinessTelephoneNumber;
+                    mobileNumber = exUser.MobileTelephoneNumber ?? exUser.BusinessTelephoneNumber;
                 }
             }
             else
@@ -148,7 +148,7 @@ namespace OutSMS
 
         public static string Truncate(string message)
         {
-            string Message = message;
+            string truncated = message;
             int maximumChars = 0;
 
             switch (Coding)
@@ -164,10 +164,10 @@ namespace OutSMS
 
             if (message.Length > maximumChars)
             {
-                Message = message.Substring(0, maximumChars);
+                truncated = message.Substring(0, maximumChars);
             }
 
-            return Message;
+            return truncated;
         }
     }
 }

@@ -252,12 +252,12 @@ namespace OutSMS.Ribbons
         {
             var formRegion = Globals.FormRegions.First() as SmsFR;
 
-            var numbersinTo = formRegion.txtTo.Text.Split(',').ToList<string>();
+            var numbersInTo = formRegion.txtTo.Text.Split(',').ToList<string>();
 
             var regex = new Regex(@"^\+?\d+$");
             formRegion.lblInvalidNumbers.Text = string.Empty;
 
-            foreach (var number in numbersinTo)
+            foreach (var number in numbersInTo)
             {
                 if (!string.IsNullOrEmpty(number) && !regex.IsMatch(number))
                 {
