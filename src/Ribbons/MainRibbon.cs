@@ -71,7 +71,7 @@ namespace OutSMS.Ribbons
 
             try
             {
-                if (ThisAddIn.settings.Coding.ToString() == "1")
+                if (ThisAddIn.settings.Coding == "1")
                 {
                     this.btnNormalChecked = false;
                     this.btnUnicodeChecked = true;
@@ -112,22 +112,17 @@ namespace OutSMS.Ribbons
 
         public Bitmap Ribbon_LoadImage(IRibbonControl control)
         {
-            Bitmap image;
-
             switch (control.Id)
             {
                 case "btnNewSMS":
-                    image = new Bitmap(Resources.NewSMS);
-                    return image;
+                    return new Bitmap(Resources.NewSMS);
 
                 case "btnSendSettings":
-                    image = new Bitmap(Resources.settings);
-                    return image;
+                    return new Bitmap(Resources.settings);
 
                 case "txtNoSMS":
                     {
-                        image = new Bitmap(Resources.mfilestransp);
-                        return image;
+                        return new Bitmap(Resources.mfilestransp);
                     }
             }
 
@@ -136,7 +131,6 @@ namespace OutSMS.Ribbons
 
         public bool GetCustomVisibility(IRibbonControl control)
         {
-            var result = false;
             switch (control.Id)
             {
                 case "TabNewSmsMessage":
@@ -150,7 +144,7 @@ namespace OutSMS.Ribbons
                     }
             }
 
-            return result;
+            return false;
         }
 
         public void CheckboxClicked(IRibbonControl control, bool isPressed)
