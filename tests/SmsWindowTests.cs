@@ -72,24 +72,22 @@ namespace OutSMS.Tests
         public void NumberOfSmsSavesOneToTenAndRefusesOtherTextWithAMessage()
         {
             int saved = 0;
-            var shown = new string[4];
-            void CloseInfo(Form box) => box.Close();
+            var refused = new[] { "0", "-1", "11", "ten" };
+            var shown = new string[refused.Length];
             Outlook.NewSms(w =>
             {
                 Outlook.Enter(w, "txtNoSMS", "10");
                 saved = StorageHelper.ReadSettings().MessagesNumber;
-                var refused = new[] { "0", "-1", "11", "ten" };
                 for (int i = 0; i < refused.Length; i++)
                 {
                     Outlook.Enter(w, "txtNoSMS", refused[i]);
                     shown[i] = Outlook.Item(w, "txtNoSMS").Text;
                 }
                 w.Close();
-            }, Outlook.OnTitle("Info", CloseInfo), Outlook.OnTitle("Info", CloseInfo), Outlook.OnTitle("Info", CloseInfo),
-                Outlook.OnTitle("Info", CloseInfo));
+            }, Enumerable.Repeat(Outlook.OnTitle("Info", box => box.Close()), refused.Length).ToArray());
 
             Assert.Equal(10, saved);
-            Assert.Equal(new[] { "10", "10", "10", "10" }, shown);
+            Assert.Equal(Enumerable.Repeat("10", refused.Length), shown);
             Assert.Equal(10, StorageHelper.ReadSettings().MessagesNumber);
         }
 
